@@ -42,7 +42,7 @@ namespace Agilent.Apa
             double Fc = 0.499;
             double TransBW = 0.001;
 
-            N = (int)Math.Ceiling(4.0 / TransBW);
+            N = (int)System.Math.Ceiling(4.0 / TransBW);
             N = (N / 2) * 2 + N % 2;
             Fc += TransBW;
 
@@ -120,7 +120,7 @@ namespace Agilent.Apa
                 Q = Resample2(1, 0.05, Q);
                 double newSampleRate_MHz = SampleRate_MHz / 20.0f;
                 double new_BW_Dig = BW_Dig * 10.0f;
-                int N = (int)Math.Ceiling(4.0f / (new_BW_Dig / 5.0f));
+                int N = (int)System.Math.Ceiling(4.0f / (new_BW_Dig / 5.0f));
                 N = 2 * (N / 2) + 1;
                 List<double> Filter = BlackmanKaiserLP(N, new_BW_Dig, 3.95);
                 I = DspMath.Filter(I, Filter);
@@ -157,8 +157,8 @@ namespace Agilent.Apa
             List<double> deltaFromIdealAmbiguity = new List<double>();
             foreach (double Delta in filteredData)
             {
-                deltaFromIdealAmbiguity.Add(Math.Sign(Delta) *
-                    (Math.Floor(Math.Abs(Delta) / errorDelta)) * errorDelta);
+                deltaFromIdealAmbiguity.Add(System.Math.Sign(Delta) *
+                    (System.Math.Floor(System.Math.Abs(Delta) / errorDelta)) * errorDelta);
             }
             cleanEdgeData = ArrayMath.MathOperation(filteredData, deltaFromIdealAmbiguity, '+') ;
         }              
@@ -192,8 +192,8 @@ namespace Agilent.Apa
 
             foreach (double Delta in filteredData)
             {
-                g.Add(Math.Sign(Delta) *
-                    (Math.Floor(Math.Abs(Delta) / threshold)) * threshold);
+                g.Add(System.Math.Sign(Delta) *
+                    (System.Math.Floor(System.Math.Abs(Delta) / threshold)) * threshold);
             }
             g.RemoveRange(0, 1);
             g.Add(0.0f);
@@ -355,16 +355,16 @@ namespace Agilent.Apa
                 double SpinFactor = 0.0f;
 
                 if (CenterFreq_Dig != null)
-                    SpinFactor = 2 * Math.PI * (double)CenterFreq_Dig;
+                    SpinFactor = 2 * System.Math.PI * (double)CenterFreq_Dig;
 
                 List<double> Amp = DspMath.Amplitude(Q_Local, I_Local, false);
 
                 for (int i = 0; i < I_Local.Count(); i++)
                 {
-                    pCalc = Math.Atan2(Q_Local[i], I_Local[i]);
+                    pCalc = System.Math.Atan2(Q_Local[i], I_Local[i]);
 
-                    I_Local[i] = Amp[i] * Math.Cos(pCalc - SpinFactor * i);
-                    Q_Local[i] = Amp[i] * Math.Sin(pCalc - SpinFactor * i);
+                    I_Local[i] = Amp[i] * System.Math.Cos(pCalc - SpinFactor * i);
+                    Q_Local[i] = Amp[i] * System.Math.Sin(pCalc - SpinFactor * i);
 
                 }
                 I = I_Local;
@@ -385,14 +385,14 @@ namespace Agilent.Apa
             if (BW_Dig == null || SixdBTransBW_Dig == null)
             {
                 SixdBTransBW_Dig = 0.001;
-                N = (int)Math.Ceiling(4.0 / (double)SixdBTransBW_Dig);
+                N = (int)System.Math.Ceiling(4.0 / (double)SixdBTransBW_Dig);
 
                 BW_Dig = 0.498;
             }
             else if (SixdBTransBW_Dig > BW_Dig || SixdBTransBW_Dig == null)
-                N = (int)Math.Ceiling(8.0 / (double) BW_Dig);
+                N = (int)System.Math.Ceiling(8.0 / (double) BW_Dig);
             else
-                N = (int)Math.Ceiling(4.0 / (double) SixdBTransBW_Dig);
+                N = (int)System.Math.Ceiling(4.0 / (double) SixdBTransBW_Dig);
 
             N = (N / 2) * 2 + 1;
 
@@ -462,8 +462,8 @@ namespace Agilent.Apa
         public static List<double> ApplyIIRNotch(List<double> data, double radius,
             double F_Dig)
         {
-            double a = 2 * Math.Cos(2 * Math.PI * F_Dig);
-            double b = Math.Pow(radius, 2);
+            double a = 2 * System.Math.Cos(2 * System.Math.PI * F_Dig);
+            double b = System.Math.Pow(radius, 2);
 
             List<double> filteredData = ArrayMath.Zeros(data.Count);
 
@@ -579,15 +579,15 @@ namespace Agilent.Apa
          * *************************/
         public static List<double> Resample2(double SampleRate_MHz, double newSampleRate_MHz, List<double> DeciData)
         {
-            if (Math.Floor(SampleRate_MHz / newSampleRate_MHz) > 1)
+            if (System.Math.Floor(SampleRate_MHz / newSampleRate_MHz) > 1)
             {
-                int factor = (int)Math.Floor(SampleRate_MHz / newSampleRate_MHz);
+                int factor = (int)System.Math.Floor(SampleRate_MHz / newSampleRate_MHz);
                 DeciData = DspMath.Deci(DeciData, factor);
                 SampleRate_MHz = (SampleRate_MHz) / factor;
             }
 
             long index = DeciData.Count;
-            long newIndex = (int)Math.Floor(index * newSampleRate_MHz / SampleRate_MHz);
+            long newIndex = (int)System.Math.Floor(index * newSampleRate_MHz / SampleRate_MHz);
 
             if (index == newIndex)
                 return DeciData;
@@ -601,7 +601,7 @@ namespace Agilent.Apa
             List<double> newData = new List<double>();
             for (long i = kStepSize; i < zeroIndex + kStepSize; i += kStepSize)
             {
-                int j = (int)Math.Floor(i / (kMag * 1.0));
+                int j = (int)System.Math.Floor(i / (kMag * 1.0));
                 if (j + 2 < index)
                 {
                     newData.Add(UniformBSpline(i / (kMag * 1.0) - j, DeciData[j - 1], DeciData[j], DeciData[j + 1], DeciData[j + 2]));
@@ -625,8 +625,8 @@ namespace Agilent.Apa
             double p = (-3.0f * p0 + 0.0f * p1 + 3.0f * p2 + 0.0f * p3) / 6.0f;
             double s = (1.0f * p0 + 4.0f * p1 + 1.0f * p2 + 0.0f * p3) / 6.0f;
 
-            double x = Math.Pow(t, 3);
-            double y = Math.Pow(t, 2);
+            double x = System.Math.Pow(t, 3);
+            double y = System.Math.Pow(t, 2);
             return x * r + y * q + t * p + s;
         }
 
@@ -691,7 +691,7 @@ namespace Agilent.Apa
             double SpinFactor = 0.0f;
 
             bool wantFFT = false;
-            SpinFactor = 2 * Math.PI * Fc;
+            SpinFactor = 2 * System.Math.PI * Fc;
             
 
 
@@ -699,12 +699,12 @@ namespace Agilent.Apa
             {
                 for (int n = 0; n < i.Count(); n++)
                 {
-                    pCalc = Math.Atan2(q[n], i[n]);
+                    pCalc = System.Math.Atan2(q[n], i[n]);
 
-                    i[n] = Math.Cos(pCalc - SpinFactor * n);
-                    q[n] = Math.Sin(pCalc - SpinFactor * n);
+                    i[n] = System.Math.Cos(pCalc - SpinFactor * n);
+                    q[n] = System.Math.Sin(pCalc - SpinFactor * n);
 
-                    q[n] = Math.Atan2(q[n], i[n]);
+                    q[n] = System.Math.Atan2(q[n], i[n]);
 
                 }
             }
@@ -712,7 +712,7 @@ namespace Agilent.Apa
             {
                 for (int n = 0; n < i.Count(); n++)
                 {
-                    q[n] = Math.Atan2(q[n], i[n]);
+                    q[n] = System.Math.Atan2(q[n], i[n]);
                 }
             }
             return q.ToList();
@@ -730,8 +730,8 @@ namespace Agilent.Apa
 
             for (int i = (-N) / 2; i < N / 2; i++)
             {
-                fd = 2 * Math.PI * dig_freq_cutoff;
-                out_[i + N / 2] = sampling_freq * (fd * i * Math.Cos(fd * i) - Math.Sin(fd * i)) / (Math.PI * Math.Pow(i, 2));
+                fd = 2 * System.Math.PI * dig_freq_cutoff;
+                out_[i + N / 2] = sampling_freq * (fd * i * System.Math.Cos(fd * i) - System.Math.Sin(fd * i)) / (System.Math.PI * System.Math.Pow(i, 2));
 
                 if (i == 0)
                 {
@@ -755,7 +755,7 @@ namespace Agilent.Apa
             temp_vector = new DspVector();
             out_ = ((double[])(phase_pass.Data)).ToArray();
             for (int i = 0; i < N; i++)
-                out_[i] = out_[i] * -fs / (2 * Math.PI);
+                out_[i] = out_[i] * -fs / (2 * System.Math.PI);
 
             return out_.ToList();
         }
@@ -781,7 +781,7 @@ namespace Agilent.Apa
             temp_vector = new DspVector();
             out_ = ((double[])(phase_pass.Data)).ToArray();
             for (int i = 0; i < N; i++)
-                out_[i] = out_[i] * -fs / (2 * Math.PI);
+                out_[i] = out_[i] * -fs / (2 * System.Math.PI);
 
             return out_.ToList();
         }
@@ -797,14 +797,14 @@ namespace Agilent.Apa
             {
                 for (int i = 0; i < qd.Count(); i++)
                 {
-                    amplitude[i] = 10.0f * Math.Log10((0.001) * Math.Abs(Math.Pow(qd[i], 2) + Math.Pow(id[i], 2)) / 50.0f);
+                    amplitude[i] = 10.0f * System.Math.Log10((0.001) * System.Math.Abs(System.Math.Pow(qd[i], 2) + System.Math.Pow(id[i], 2)) / 50.0f);
                 }
             }
             else
             {
                 for (int i = 0; i < qd.Count(); i++)
                 {
-                    amplitude[i] = Math.Sqrt(Math.Pow(qd[i], 2) + Math.Pow(id[i], 2));
+                    amplitude[i] = System.Math.Sqrt(System.Math.Pow(qd[i], 2) + System.Math.Pow(id[i], 2));
                 }
             }
             return amplitude.ToList();
@@ -816,7 +816,7 @@ namespace Agilent.Apa
             double[] bpFILT = new double[x.Count()];
 
             for (int n = 0; n < x.Count(); n++)
-                bpFILT[n] = x[n] * (2 * Math.Cos(2 * Math.PI * n * Fc));
+                bpFILT[n] = x[n] * (2 * System.Math.Cos(2 * System.Math.PI * n * Fc));
 
             return bpFILT.ToList();
         }
@@ -826,13 +826,13 @@ namespace Agilent.Apa
             double[] bpFILT = new double[x.Count()];
 
             for (int n = 0; n < x.Count(); n++)
-                bpFILT[n] = x[n] * (2 * Math.Sin(2 * Math.PI * n * Fc));
+                bpFILT[n] = x[n] * (2 * System.Math.Sin(2 * System.Math.PI * n * Fc));
 
             return bpFILT.ToList();
         }
         public static List<double> Norm(List<double> FILTER)
         {
-            double sum = Math.Abs(FILTER.Sum());
+            double sum = System.Math.Abs(FILTER.Sum());
             double[] Gain = new double[FILTER.Count()];
             for (int n = 0; n < FILTER.Count(); n++)
                 Gain[n] = FILTER[n] / sum;
@@ -847,7 +847,7 @@ namespace Agilent.Apa
             // pass
             for (int n = 0; n < N / 2 + 1; n++)
             {
-                win[(int)n] = win[(int)(N - n - 1)] = Gain * (0.54 + 0.46 * Math.Cos(2 * Math.PI * (n / tempFN - 0.5f)));
+                win[(int)n] = win[(int)(N - n - 1)] = Gain * (0.54 + 0.46 * System.Math.Cos(2 * System.Math.PI * (n / tempFN - 0.5f)));
 
             }
             if (N % 2 == 1)
@@ -867,7 +867,7 @@ namespace Agilent.Apa
             // pass
             for (int n = 0; n < N / 2 + 1; n++)
             {
-                win[(int)n] = win[(int)(N - n - 1)] = Gain * (0.42 + 0.5f * Math.Cos(2 * Math.PI * (n / (tempFN - 1) - 0.5f)) + 0.08 * Math.Cos(4 * Math.PI * (n / (tempFN - 1) - 0.5f)));
+                win[(int)n] = win[(int)(N - n - 1)] = Gain * (0.42 + 0.5f * System.Math.Cos(2 * System.Math.PI * (n / (tempFN - 1) - 0.5f)) + 0.08 * System.Math.Cos(4 * System.Math.PI * (n / (tempFN - 1) - 0.5f)));
 
             }
             if (N % 2 == 1)
@@ -887,7 +887,7 @@ namespace Agilent.Apa
 
             for (int n = (-N) / 2; n < N / 2; n++)
             {
-                tempArg = Math.Sqrt(1.0f - Math.Pow((2.0f * n) / (double)N, 2.0f));
+                tempArg = System.Math.Sqrt(1.0f - System.Math.Pow((2.0f * n) / (double)N, 2.0f));
                 win[n + N / 2] = Gain * (Bessel0((Beta) * tempArg, 18) / norm_bf0);
             }
 
@@ -960,7 +960,7 @@ namespace Agilent.Apa
 
             for (int i = 1; i < N; i++)
             {
-                BesselZero += Math.Pow((Math.Pow((x / 2), i) / Factorial(i)), 2.0f);
+                BesselZero += System.Math.Pow((System.Math.Pow((x / 2), i) / Factorial(i)), 2.0f);
             }
 
             return BesselZero;
@@ -982,8 +982,8 @@ namespace Agilent.Apa
             // Even Heredity - Borrowed logic
             for (int x = 1; x < N / 2 + 1; x++)
             {
-                t_ = 2.0f * Math.PI * Fc * (x - 0.5f * factor2);
-                Sinc[center + x - factor2] = Sinc[center - x] = 2 * Fc * Math.Sin(t_) / t_;
+                t_ = 2.0f * System.Math.PI * Fc * (x - 0.5f * factor2);
+                Sinc[center + x - factor2] = Sinc[center - x] = 2 * Fc * System.Math.Sin(t_) / t_;
             }
 
             return Sinc.ToList();
@@ -1007,8 +1007,8 @@ namespace Agilent.Apa
             // Even Heredity - Borrowed logic
             for (int x = 1; x < N / 2 + 1; x++)
             {
-                t_ = 2.0f * Math.PI * Fc * (x - 0.5f * factor2);
-                Sinc[center + x - factor2] = Sinc[center - x] = 2.0f * Fc * (1.0f - Math.Cos(t_)) / t_;
+                t_ = 2.0f * System.Math.PI * Fc * (x - 0.5f * factor2);
+                Sinc[center + x - factor2] = Sinc[center - x] = 2.0f * Fc * (1.0f - System.Math.Cos(t_)) / t_;
             }
 
             return Sinc.ToList();
