@@ -155,7 +155,7 @@ namespace Agilent.Apa
 
             List<double> deltaData = ArrayMath.MathOperation(Data, filteredData, '-');
             List<double> deltaFromIdealAmbiguity = new List<double>();
-            foreach (double Delta in filteredData)
+            foreach (double Delta in deltaData)
             {
                 deltaFromIdealAmbiguity.Add(System.Math.Sign(Delta) *
                     (System.Math.Floor(System.Math.Abs(Delta) / errorDelta)) * errorDelta);
@@ -475,7 +475,7 @@ namespace Agilent.Apa
 
             numerator = ArrayMath.Scale(numerator, R);
 
-            for (int i = 2; i < data.Count - 1; i++)
+            for (int i = 2; i < data.Count; i++)
             {
                 filteredData[i] = numerator[0] * data[i] + numerator[1] * data[i - 1] + numerator[2] * data[i - 2] -
                     denominator[1] * filteredData[i - 1] - denominator[2] * filteredData[i - 2];
@@ -569,7 +569,7 @@ namespace Agilent.Apa
          **********/
         public static List<double> Resample(int numPoints, double newSampleRate_MHz, double SampleRate_MHz, List<double> deciData)
         {
-            return DspMath.Resample2(newSampleRate_MHz, SampleRate_MHz, deciData);
+            return DspMath.Resample2(SampleRate_MHz, newSampleRate_MHz, deciData);
         }
         /*********/
         /* Resample2
