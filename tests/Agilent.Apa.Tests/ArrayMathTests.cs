@@ -34,6 +34,9 @@ namespace Agilent.Apa.Tests
             Assert.Equal(new List<double> { 0, 5, 5, 5 }, list);
             ArrayMath.DefaultArray(ref list, 0.0, -0.5, -2.0);
             Assert.Equal(new List<double> { 0, -0.5, -1, -1.5, -2 }, list);
+            // the step, not the stop, sets the direction
+            ArrayMath.DefaultArray(ref list, -2.0, 0.5, -1.0);
+            Assert.Equal(new List<double> { -2, -1.5, -1 }, list);
         }
 
         [Fact]

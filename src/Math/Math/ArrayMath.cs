@@ -235,7 +235,7 @@ namespace Agilent.Apa
             {
                 array.Add(value);
                 value = value + step;
-            } while ((Math.Sgn(stop) < 0 && value >= stop) || (Math.Sgn(stop) >= 0 && value <= stop));
+            } while ((step < 0 && value >= stop) || (step > 0 && value <= stop));
         }
         /// <summary>
         /// multiplies the elements in the value by the scale parameter
