@@ -308,7 +308,7 @@ namespace Agilent.Apa
          public static List<double> AdaptiveAveragingFilter(List<double> Data, List<int> Taps)
         {
             int minTap = (int)Taps.Min() / 2;
-            List<double> FilteredData = Data;
+            List<double> FilteredData = new List<double>(Data);
             for (int i = 0; i < Data.Count; i++)
             {
                 minTap = (int)Taps[i] / 2;

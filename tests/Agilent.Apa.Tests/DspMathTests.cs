@@ -229,6 +229,10 @@ namespace Agilent.Apa.Tests
             Assert.All(taps, t => Assert.Equal(3, t));
             // a centred average gives a ramp back
             Assert.Equal(ArrayMath.PositiveIntegerList(29), DspMath.AdaptiveAveragingFilter(ramp, taps).Take(29));
+            // each average takes the input, not samples already averaged, and the input is kept
+            List<double> spike = new List<double> { 0, 0, 3, 0, 0 };
+            Assert.Equal(new List<double> { 0, 1, 1, 1, 1 }, DspMath.AdaptiveAveragingFilter(spike, new List<int> { 3, 3, 3, 3, 3 }));
+            Assert.Equal(new List<double> { 0, 0, 3, 0, 0 }, spike);
         }
 
         [Fact]
