@@ -604,7 +604,7 @@ namespace Agilent.Apa
                 int j = (int)System.Math.Floor(i / (kMag * 1.0));
                 if (j + 2 < index)
                 {
-                    newData.Add(UniformBSpline(i / (kMag * 1.0) - j, DeciData[j - 1], DeciData[j], DeciData[j + 1], DeciData[j + 2]));
+                    newData.Add(UniformBSpline(i / (kMag * 1.0) - j, DeciData[System.Math.Max(j - 1, 0)], DeciData[j], DeciData[j + 1], DeciData[j + 2]));
                 }
                 else
                     newData.Add(DeciData[j - 1]);
@@ -937,7 +937,7 @@ namespace Agilent.Apa
 
         
         // Bessel - Partial
-        private static long[] factors64 = { 0, 1, 2, 6, 24, 120, 720, 5040, 40320,
+        private static long[] factors64 = { 1, 1, 2, 6, 24, 120, 720, 5040, 40320,
                                   362880, 3628800, 39916800, 479001600, 6227020800, 
                                   87178291200, 1307674368000, 20922789888000, 
                                   355687428096000, 6402373705728000, 

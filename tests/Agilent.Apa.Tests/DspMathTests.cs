@@ -43,6 +43,7 @@ namespace Agilent.Apa.Tests
             Assert.Equal(1.0, DspMath.KaiserWindow(11, 1, 3.95)[5], 4);
             Assert.Equal(1.0, DspMath.Bessel0(0));
             Assert.Equal(120, DspMath.Factorial(5));
+            Assert.Equal(1, DspMath.Factorial(0));
             List<double> sinc = DspMath.Sinc(11, 0.25);
             Assert.Equal(0.5, sinc[5], 12);
             Assert.Equal(0.0, sinc[7], 12);
@@ -276,6 +277,14 @@ namespace Agilent.Apa.Tests
             for (int k = 0; k < 150; k++)
             {
                 Assert.Equal(1.25 * (k + 1), resampled[k], 9);
+            }
+
+            // up-sampling: the first new sample lies before the second old one
+            List<double> upsampled = DspMath.Resample2(100, 150, ArrayMath.PositiveIntegerList(20));
+            Assert.Equal(30, upsampled.Count);
+            for (int k = 2; k <= 26; k++)
+            {
+                Assert.Equal(2.0 * k / 3, upsampled[k - 1], 9);
             }
         }
     }
