@@ -62,8 +62,7 @@ namespace Agilent.Apa
         public static double MinValue(List<double> array)
         {
             Int32 i;
-            double minValue = 0;
-            minValue = array[0];
+            double minValue = array[0];
             for (i = 1; i < array.Count; i++)
             {
                 if (array[i] < minValue)
@@ -134,11 +133,9 @@ namespace Agilent.Apa
         {
             List<double> returnValue = new List<double>();
             double value;//value at the returned axis value
-            double axisVal;
             foreach (var i in newSamplePoints)
             {
-                axisVal = (double)i;
-                value = InterpolateArray(axisVal, originalSamplePoints, values, values.Count);
+                value = InterpolateArray(i, originalSamplePoints, values, values.Count);
                 returnValue.Add(value);
             }
             return returnValue;

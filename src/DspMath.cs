@@ -113,7 +113,7 @@ namespace Agilent.Apa
             if (BW_Dig < 0.01 || BW_Dig < SixdBTransBW_Dig)
             {
                 if (CenterFreq_Dig < SixdBTransBW_Dig) { SixdBTransBW_Dig = CenterFreq_Dig / 2.0f; }
-                IQCalc(Data, CenterFreq_Dig, (0.01), (SixdBTransBW_Dig), out I, out Q, out Group_Delay);
+                IQCalc(Data, CenterFreq_Dig, 0.01, SixdBTransBW_Dig, out I, out Q, out Group_Delay);
                 I.RemoveRange(0, Group_Delay);
                 Q.RemoveRange(0, Group_Delay);
                 I = Resample2(1, 0.05, I);
@@ -174,7 +174,7 @@ namespace Agilent.Apa
         {
             DspVector temp = new DspVector(Data.ToArray(), false);
             temp.Inplace_Unwrap();
-            return ((double[])(temp.Data)).ToList();
+            return temp.Data.ToList();
         }
 
         /***********
@@ -184,9 +184,9 @@ namespace Agilent.Apa
         public static void UnwrapperProto(List<double> Data, double threshold,
             out List<double> cleanEdgeData)
         {
-            List<double> filter_coef = (new List<double>() { 1.0f, -1.0f }.ToList());
+            List<double> filter_coef = new List<double>() { 1.0f, -1.0f };
             List<double> g = new List<double>();
-            List<double> d = new List<double>();
+            List<double> d;
             List<double> data1;
             List<double> filteredData = Filter(Data, filter_coef);
 
@@ -252,9 +252,8 @@ namespace Agilent.Apa
             int Max_Taps, int Min_Taps, int Init_Taps, int Adaptation_inc,
             double Threshold2Decrease, double Threshold2Increase, bool exponentialAdaptation)
         {
-            List<int> FilterAdaptation = new List<int>();
             List<double> Taps = ArrayMath.Scale(ArrayMath.Ones(CriteriaList.Count), Init_Taps);
-            FilterAdaptation = Taps.Select(i => (int)i).ToList();
+            List<int> FilterAdaptation = Taps.Select(i => (int)i).ToList();
             int numC2I = 1;
             int numI2C = 1;
             for (int i = 0; i < CriteriaList.Count; i++)
@@ -266,7 +265,7 @@ namespace Agilent.Apa
                         // decrease noise filter
                         numI2C = 1;
 
-                        FilterAdaptation[i + 1] = (((int)FilterAdaptation[i] + numC2I * Adaptation_inc) / 2 * 2 + 1);
+                        FilterAdaptation[i + 1] = ((FilterAdaptation[i] + numC2I * Adaptation_inc) / 2 * 2 + 1);
                         if (FilterAdaptation[i + 1] > Max_Taps)
                         {
                             FilterAdaptation[i + 1] = Max_Taps;
@@ -282,10 +281,10 @@ namespace Agilent.Apa
                     {
                         // increase noise filter
                         numC2I = 1;
-                        if ((int)FilterAdaptation[i] > 9)
-                            FilterAdaptation[i + 1] = (((int)FilterAdaptation[i] - numI2C * Adaptation_inc) / 2 * 2 + 1);
+                        if (FilterAdaptation[i] > 9)
+                            FilterAdaptation[i + 1] = ((FilterAdaptation[i] - numI2C * Adaptation_inc) / 2 * 2 + 1);
                         else
-                            FilterAdaptation[i + 1] = (int)FilterAdaptation[i] - 2;
+                            FilterAdaptation[i + 1] = FilterAdaptation[i] - 2;
 
                         if (FilterAdaptation[i + 1] < Min_Taps)
                         {
@@ -307,11 +306,11 @@ namespace Agilent.Apa
         /************************/
          public static List<double> AdaptiveAveragingFilter(List<double> Data, List<int> Taps)
         {
-            int minTap = (int)Taps.Min() / 2;
+            int minTap = Taps.Min() / 2;
             List<double> FilteredData = new List<double>(Data);
             for (int i = 0; i < Data.Count; i++)
             {
-                minTap = (int)Taps[i] / 2;
+                minTap = Taps[i] / 2;
 
                 if ((i - minTap) > -1)
                 {
@@ -347,7 +346,6 @@ namespace Agilent.Apa
                 errorVector = new DspVector();
 
                 Q_temp.DigFilter_Fir(Q_temp, temp_q, errorVector);
-                errorVector = new DspVector();
 
                 List<double> I_Local = I_temp.Data.ToList();
                 List<double> Q_Local = Q_temp.Data.ToList();
@@ -435,8 +433,8 @@ namespace Agilent.Apa
         //***********/
         public static List<double> BlackmanKaiserLP(int M, double Fcut, double Beta)
         {
-            List<double> Window = ArrayMath.MathOperation(BlackmanWindow(M, 1).ToList(), Sinc(M, Fcut).ToList(), '*');
-            Window = ArrayMath.MathOperation(Window.ToList(), KaiserWindow(M, 1, 3.95).ToList(), '*');
+            List<double> Window = ArrayMath.MathOperation(BlackmanWindow(M, 1), Sinc(M, Fcut), '*');
+            Window = ArrayMath.MathOperation(Window, KaiserWindow(M, 1, 3.95), '*');
             return Norm(Window);
         }
 
@@ -496,7 +494,6 @@ namespace Agilent.Apa
 
 
             int NewN = Ndata / factor;
-            int q = 0;
 
             double sum = 0;
 
@@ -513,7 +510,6 @@ namespace Agilent.Apa
                 newData.Add(sum / factor);
 
                 sum = 0;
-                q = q + 1;
 
             }
             return newData;
@@ -533,7 +529,6 @@ namespace Agilent.Apa
 
 
             int NewN = Ndata / factor;
-            int q = 0;
 
             List<double> newData = new List<double>();
 
@@ -556,9 +551,8 @@ namespace Agilent.Apa
             DspVector errorVector = new DspVector();
 
             decimated_vector.DigFilter_Decimate(decimated_vector, factor, errorVector);
-            errorVector = new DspVector();
 
-            deciData = ((double[])(decimated_vector.Data)).ToList();
+            deciData = decimated_vector.Data.ToList();
 
             return deciData;
         }
@@ -683,14 +677,13 @@ namespace Agilent.Apa
         public static List<double> PhaseFromIQ(List<double> qd, List<double> id,
             double Fc, int N, double shift)
         {
-            List<double> i = new List<double>(id.ToArray());
-            List<double> q = new List<double>(qd.ToArray());
+            List<double> i = new List<double>(id);
+            List<double> q = new List<double>(qd);
 
             double pCalc = 0.0f;
 
             double SpinFactor = 0.0f;
 
-            bool wantFFT = false;
             SpinFactor = 2 * System.Math.PI * Fc;
             
 
@@ -715,7 +708,7 @@ namespace Agilent.Apa
                     q[n] = System.Math.Atan2(q[n], i[n]);
                 }
             }
-            return q.ToList();
+            return q;
         }
 
         //***********
@@ -739,7 +732,7 @@ namespace Agilent.Apa
                 }
             }
 
-            return ArrayMath.MathOperation(out_.ToList(), KaiserWindow(N, 1, 30).ToList(), '*');
+            return ArrayMath.MathOperation(out_.ToList(), KaiserWindow(N, 1, 30), '*');
         }
         public static List<double> InstFreq(List<double> Phase_Pass, int N, double fs)
         {
@@ -752,8 +745,7 @@ namespace Agilent.Apa
             DspVector deriv_vector = new DspVector(BWDigLimitDeriv(0.50f, 1.0f, N_Deriv).ToArray(), false);
 
             phase_pass.DigFilter_Fir(phase_pass, deriv_vector, temp_vector);
-            temp_vector = new DspVector();
-            out_ = ((double[])(phase_pass.Data)).ToArray();
+            out_ = phase_pass.Data;
             for (int i = 0; i < N; i++)
                 out_[i] = out_[i] * -fs / (2 * System.Math.PI);
 
@@ -778,8 +770,7 @@ namespace Agilent.Apa
             DspVector deriv_vector = new DspVector(BWDigLimitDeriv(BW_Dig, 1.0, M).ToArray(), false);
 
             phase_pass.DigFilter_Fir(phase_pass, deriv_vector, temp_vector);
-            temp_vector = new DspVector();
-            out_ = ((double[])(phase_pass.Data)).ToArray();
+            out_ = phase_pass.Data;
             for (int i = 0; i < N; i++)
                 out_[i] = out_[i] * -fs / (2 * System.Math.PI);
 
@@ -843,11 +834,11 @@ namespace Agilent.Apa
         {
             double[] win = new double[N];
 
-            double tempFN = (double)N;
+            double tempFN = N;
             // pass
             for (int n = 0; n < N / 2 + 1; n++)
             {
-                win[(int)n] = win[(int)(N - n - 1)] = Gain * (0.54 + 0.46 * System.Math.Cos(2 * System.Math.PI * (n / tempFN - 0.5f)));
+                win[n] = win[N - n - 1] = Gain * (0.54 + 0.46 * System.Math.Cos(2 * System.Math.PI * (n / tempFN - 0.5f)));
 
             }
             if (N % 2 == 1)
@@ -863,11 +854,11 @@ namespace Agilent.Apa
         {
             double[] win = new double[N];
 
-            double tempFN = (double)N;
+            double tempFN = N;
             // pass
             for (int n = 0; n < N / 2 + 1; n++)
             {
-                win[(int)n] = win[(int)(N - n - 1)] = Gain * (0.42 + 0.5f * System.Math.Cos(2 * System.Math.PI * (n / (tempFN - 1) - 0.5f)) + 0.08 * System.Math.Cos(4 * System.Math.PI * (n / (tempFN - 1) - 0.5f)));
+                win[n] = win[N - n - 1] = Gain * (0.42 + 0.5f * System.Math.Cos(2 * System.Math.PI * (n / (tempFN - 1) - 0.5f)) + 0.08 * System.Math.Cos(4 * System.Math.PI * (n / (tempFN - 1) - 0.5f)));
 
             }
             if (N % 2 == 1)
@@ -907,7 +898,7 @@ namespace Agilent.Apa
             DspVector errorVector = new DspVector();
 
             temp_vector.DigFilter_Fir(temp_vector, filter_coef, errorVector);
-            List<double> FilteredData = ((double[])(temp_vector.Data)).ToList();
+            List<double> FilteredData = temp_vector.Data.ToList();
             FilteredData.RemoveRange(0, (Filter_Coef.Count - 1) / 2);
             return FilteredData;
         }
@@ -922,13 +913,13 @@ namespace Agilent.Apa
             switch (Window)
             {
                 case "Kaiser":
-                    Filter_Coef = ArrayMath.MathOperation(KaiserWindow(M, 1, 3.95).ToList(), Sinc(M, Fcut).ToList(), '*');
+                    Filter_Coef = ArrayMath.MathOperation(KaiserWindow(M, 1, 3.95), Sinc(M, Fcut), '*');
                     break;
                 case "Hamming":
-                    Filter_Coef = ArrayMath.MathOperation(HammWindow(M, 1).ToList(), Sinc(M, Fcut).ToList(), '*');
+                    Filter_Coef = ArrayMath.MathOperation(HammWindow(M, 1), Sinc(M, Fcut), '*');
                     break;
                 case "Blackman":
-                    Filter_Coef = ArrayMath.MathOperation(BlackmanWindow(M, 1).ToList(), Sinc(M, Fcut).ToList(), '*');
+                    Filter_Coef = ArrayMath.MathOperation(BlackmanWindow(M, 1), Sinc(M, Fcut), '*');
                     break;
             }
             return Filter_Coef;
