@@ -306,22 +306,22 @@ namespace Agilent.Apa
         /************************/
          public static List<double> AdaptiveAveragingFilter(List<double> Data, List<int> Taps)
         {
-            int minTap = Taps.Min() / 2;
+            int halfTaps = Taps.Min() / 2;
             List<double> FilteredData = new List<double>(Data);
             for (int i = 0; i < Data.Count; i++)
             {
-                minTap = Taps[i] / 2;
+                halfTaps = Taps[i] / 2;
 
-                if ((i - minTap) > -1)
+                if ((i - halfTaps) > -1)
                 {
-                    if (i - minTap + Taps[i] < Data.Count())
-                        FilteredData[i] = Data.GetRange(i - minTap, Taps[i]).Average();
+                    if (i - halfTaps + Taps[i] < Data.Count())
+                        FilteredData[i] = Data.GetRange(i - halfTaps, Taps[i]).Average();
                     else
                         FilteredData[i] = Data.GetRange(Data.Count() - Taps[i], Taps[i]).Average();
 
                 }
                 else
-                    FilteredData[i] = Data.GetRange(0, i + minTap).Average();
+                    FilteredData[i] = Data.GetRange(0, i + halfTaps).Average();
             }
             return FilteredData;
         }
@@ -740,11 +740,11 @@ namespace Agilent.Apa
             double[] out_ = new double[N];
 
             int N_Deriv = 101;
-            DspVector temp_vector = new DspVector();
+            DspVector errorVector = new DspVector();
             DspVector phase_pass = new DspVector(Phase_Pass.ToArray(), false);
             DspVector deriv_vector = new DspVector(BWDigLimitDeriv(0.50f, 1.0f, N_Deriv).ToArray(), false);
 
-            phase_pass.DigFilter_Fir(phase_pass, deriv_vector, temp_vector);
+            phase_pass.DigFilter_Fir(phase_pass, deriv_vector, errorVector);
             out_ = phase_pass.Data;
             for (int i = 0; i < N; i++)
                 out_[i] = out_[i] * -fs / (2 * System.Math.PI);
@@ -765,11 +765,11 @@ namespace Agilent.Apa
 
             M = (M / 2) * 2 + M % 2;
 
-            DspVector temp_vector = new DspVector();
+            DspVector errorVector = new DspVector();
             DspVector phase_pass = new DspVector(Phase_Pass.ToArray(), false);
             DspVector deriv_vector = new DspVector(BWDigLimitDeriv(BW_Dig, 1.0, M).ToArray(), false);
 
-            phase_pass.DigFilter_Fir(phase_pass, deriv_vector, temp_vector);
+            phase_pass.DigFilter_Fir(phase_pass, deriv_vector, errorVector);
             out_ = phase_pass.Data;
             for (int i = 0; i < N; i++)
                 out_[i] = out_[i] * -fs / (2 * System.Math.PI);
